@@ -242,13 +242,17 @@ namespace LANNOLIX.Build
         public class BuildStepsList : ReorderableList<BuildConfigurationStepScriptableObject> { }
 
         /// <summary>
-        /// Always a fresh empty list, so the three step runners below never call any step at
-        /// runtime.
+        /// The serialized list in the editor; at runtime a fresh empty list, so the three step
+        /// runners below call no step there.
         /// </summary>
         public BuildStepsList buildSteps {
             get {
+#if UNITY_EDITOR
+                return _buildSteps;
+#else
                 Debug.Log("Build Configuration Steps Not Available to get at Runtime.");
                 return new BuildStepsList();
+#endif
             }
         }
 
