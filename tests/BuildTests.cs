@@ -148,17 +148,22 @@ public class BuildTests
 
 		public override void Configure(Hashtable buildParams, GameVersionInfo gameVersionInfo)
 		{
-			calls.Add("Configure " + stepName + " " + buildParams["target"] + " " + gameVersionInfo.bundleProductName);
+			Record("Configure", buildParams, gameVersionInfo);
 		}
 
 		public override void PostBuild(Hashtable buildParams, GameVersionInfo gameVersionInfo)
 		{
-			calls.Add("PostBuild " + stepName + " " + buildParams["target"] + " " + gameVersionInfo.bundleProductName);
+			Record("PostBuild", buildParams, gameVersionInfo);
 		}
 
 		public override void OnBuildExit(Hashtable buildParams, GameVersionInfo gameVersionInfo)
 		{
-			calls.Add("OnBuildExit " + stepName + " " + buildParams["target"] + " " + gameVersionInfo.bundleProductName);
+			Record("OnBuildExit", buildParams, gameVersionInfo);
+		}
+
+		void Record(string hook, Hashtable buildParams, GameVersionInfo gameVersionInfo)
+		{
+			calls.Add(hook + " " + stepName + " " + buildParams["target"] + " " + gameVersionInfo.bundleProductName);
 		}
 	}
 
