@@ -34,7 +34,7 @@ namespace LANNOLIX.Build
                         // When no asset named "AssetBundleSettings" is in Resources, a bare
                         // in-memory instance with field defaults is used, so callers always get a
                         // non-null object.
-                        _instance = new AssetBundleSettings();
+                        _instance = CreateInstance<AssetBundleSettings>();
                     }
                 }
                 return _instance;

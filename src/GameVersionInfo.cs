@@ -340,7 +340,7 @@ namespace LANNOLIX.Build
 #pragma warning disable 0618
 
 				// Built from a raw enum value; warning 0618 is disabled around this block.
-				UnityEngine.TextureFormat kFormatASTC_RGBA_4x4 = (UnityEngine.TextureFormat)50;
+				UnityEngine.TextureFormat kFormatASTC_RGBA_4x4 = (UnityEngine.TextureFormat)54;
 
 				supportsASTC = SystemInfo.SupportsTextureFormat(kFormatASTC_RGBA_4x4);
 				checkASTC = true;

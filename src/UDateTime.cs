@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 namespace LANNOLIX.Build
@@ -29,14 +30,14 @@ namespace LANNOLIX.Build
 	    /// </summary>
 	    public void OnAfterDeserialize()
 	    {
-	        DateTime.TryParse(_dateTime, out dateTime);
+	        DateTime.TryParse(_dateTime, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out dateTime);
 	    }
 
 	    public void OnBeforeSerialize()
 	    {
-	        // ToString and TryParse both use the current culture, so a stored string may read back
-	        // differently under another locale.
-	        _dateTime = dateTime.ToString();
+	        // Round-trip format in the invariant culture, so the string reads back the same under any
+	        // locale, with its ticks and kind.
+	        _dateTime = dateTime.ToString("o", CultureInfo.InvariantCulture);
 	    }
 
 		/// <summary>

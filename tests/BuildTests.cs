@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using LANNOLIX.Build;
 using UnityEngine;
 using Xunit;
@@ -94,7 +95,7 @@ public class BuildTests
 	public void CompressionSupportIsTheDevicesAnswerKeptAfterTheFirstQuery()
 	{
 		GameVersionInfo info = ScriptableObject.CreateInstance<GameVersionInfo>();
-		SystemInfo.supportedTextureFormats.Add((TextureFormat)50);
+		SystemInfo.supportedTextureFormats.Add((TextureFormat)54);
 		Assert.True(info.CheckCompressionSupport());
 		SystemInfo.supportedTextureFormats.Clear();
 		Assert.True(info.CheckCompressionSupport());
@@ -128,6 +129,16 @@ public class BuildTests
 		DateTime back = udt;
 		Assert.Equal(date, back);
 		Assert.Equal("20210305_0907", udt.ToS3String());
+
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		udt = new DateTime(2021, 3, 5, 9, 7, 30, 250, DateTimeKind.Utc);
+		CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+		udt.OnBeforeSerialize();
+		CultureInfo.CurrentCulture = new CultureInfo("en-US");
+		udt.OnAfterDeserialize();
+		CultureInfo.CurrentCulture = culture;
+		Assert.Equal(new DateTime(2021, 3, 5, 9, 7, 30, 250), udt.dateTime);
+		Assert.Equal(DateTimeKind.Utc, udt.dateTime.Kind);
 	}
 
 	[Fact]
