@@ -339,10 +339,8 @@ namespace LANNOLIX.Build
 			{
 #pragma warning disable 0618
 
-				// Built from a raw enum value; warning 0618 is disabled around this block.
-				UnityEngine.TextureFormat kFormatASTC_RGBA_4x4 = (UnityEngine.TextureFormat)54;
-
-				supportsASTC = SystemInfo.SupportsTextureFormat(kFormatASTC_RGBA_4x4);
+				// ASTC_RGBA_4x4 is obsolete in newer Unity; warning 0618 is disabled around this block.
+				supportsASTC = SystemInfo.SupportsTextureFormat(TextureFormat.ASTC_RGBA_4x4);
 				checkASTC = true;
 
 #pragma warning restore 0618

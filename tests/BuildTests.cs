@@ -95,7 +95,7 @@ public class BuildTests
 	public void CompressionSupportIsTheDevicesAnswerKeptAfterTheFirstQuery()
 	{
 		GameVersionInfo info = ScriptableObject.CreateInstance<GameVersionInfo>();
-		SystemInfo.supportedTextureFormats.Add((TextureFormat)54);
+		SystemInfo.supportedTextureFormats.Add(TextureFormat.ASTC_RGBA_4x4);
 		Assert.True(info.CheckCompressionSupport());
 		SystemInfo.supportedTextureFormats.Clear();
 		Assert.True(info.CheckCompressionSupport());

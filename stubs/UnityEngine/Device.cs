@@ -12,6 +12,7 @@ namespace UnityEngine
 	/// </summary>
 	public enum TextureFormat
 	{
+		ASTC_RGBA_4x4 = 54,
 	}
 
 	public static class SystemInfo
